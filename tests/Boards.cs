@@ -2,14 +2,12 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// Boards laid out for tests, built as the autosave is read: Field (FieldSerializing).
+// Boards laid out for tests, built as the autosave is read: Field (FieldSerializing), in the
+// colours of the example's scene.
 public static class Boards
 {
-	public const string Letters = "RGBYCMW";
-	public static readonly Color[] Colors = {
-		new Color (1, 0, 0, 1), new Color (0, 1, 0, 1), new Color (0, 0, 1, 1), new Color (1, 1, 0, 1),
-		new Color (0, 1, 1, 1), new Color (1, 0, 1, 1), new Color (1, 1, 1, 1)
-	};
+	private const string Letters = Scene.Letters;
+	private static readonly Color[] Colors = Scene.Colors;
 
 	// One token a cell: a letter, then its column and row; "R04" is a red ball at column 0, row 4,
 	// and "n88" reserves cell 8,8 for a next ball (the next balls are white). Other cells are free.
