@@ -26,6 +26,7 @@ public class Scene
 	{
 		Engine.NewScene ();
 		Scene scene = new Scene ();
+		new GameObject ("Main Camera").AddComponent<Camera> ();
 		GameObject game = new GameObject ("GameScript");
 		GameObject gui = new GameObject ("GUI");
 
@@ -39,6 +40,8 @@ public class Scene
 		gs.BallPref = new GameObject ("BallPref");
 		gs.BallPref.AddComponent<Renderer> ();
 		gs.fadeoutSound = game.AddComponent<AudioSource> ();
+		gs.OrthographicCameraSettings = new CameraSettings { Position = new Vector3 (4, 4, -10), Rotation = Quaternion.identity };
+		gs.PerspectiveCameraSettings = new CameraSettings { Position = new Vector3 (4, -4, -8), Rotation = new Quaternion (-0.3827f, 0, 0, 0.9239f) };
 		gs.GuiScript = gui;
 
 		GuiScript ui = scene.Gui = gui.AddComponent<GuiScript> ();
@@ -141,6 +144,7 @@ public class Scene
 	{
 		StringBuilder s = new StringBuilder ();
 		bool menu = Gui.MenuGui.GetComponent<Animator> ().GetBool ("MenuActive");
+		s.Append ("Camera: " + (Camera.main.orthographic ? "orthographic" : "perspective") + "\n");
 		s.Append ("Showing:" + (menu ? " menu" : "") + (Gui.GameUi.activeSelf && !menu ? " game view" : "") + (Gui.Asker.activeSelf ? " Quit? question" : ""));
 		s.Append ("\nButtons:");
 		foreach (KeyValuePair<string, (Func<bool> shown, Action click)> button in buttons) {

@@ -27,6 +27,11 @@ public class GameScript : MonoBehaviour
 
 	public void Awake ()
 	{
+		// Камера по выбранному пресету
+		CameraSettings cameraSettings = OrthographicCamera ? OrthographicCameraSettings : PerspectiveCameraSettings;
+		Camera.main.orthographic = OrthographicCamera;
+		Camera.main.transform.position = cameraSettings.Position;
+		Camera.main.transform.rotation = cameraSettings.Rotation;
 		if (System.IO.File.Exists (FieldSerializer.fileName)) {
 			GuiScript.GetComponent<GuiScript>().Continuable = true;
 		}
@@ -66,6 +71,7 @@ public class GameScript : MonoBehaviour
 		bool loadGame = false;
 		if (nField != null) {
 			field = nField;
+			field.HiScore = hiScore;	// Рекорд из PlayerPrefs
 			loadGame = true;
 		} else {
 			field = new Field (FieldSize, Colors, NextBallsCount, RemoveBallsCount, hiScore);

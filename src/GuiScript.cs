@@ -95,6 +95,9 @@ public class GuiScript : MonoBehaviour {
 		}
 		setActivatedMenu(true);
 		showMenu(true);
+		// Debugging: StartOnAwake starts a new game at launch, as New game does.
+		if (GameScript.GetComponent<GameScript> ().StartOnAwake)
+			OnStartNewGameButton ();
 	}
 		
 	public void OnStartNewGameButton()

@@ -90,6 +90,7 @@ public class GameTests : TempSave
 
 	[Theory]
 	[InlineData (20, 0, 50)]	// the record beaten
+	[InlineData (500, 100, 500)]	// a continued game keeps the record
 	public void ClearedLineRaisesTheScoreAndTheRecord (int record, int score, int newRecord)
 	{
 		PlayerPrefs.SetInt ("HiScore", record);
@@ -103,6 +104,29 @@ public class GameTests : TempSave
 		Assert.Equal ((score + 50).ToString ("000000"), text (scene.Gui.ScoreTextObject));
 		Assert.Equal (newRecord.ToString ("000000"), text (scene.Gui.HiScoreTextObject));
 		Assert.Equal (newRecord, PlayerPrefs.GetInt ("HiScore", 0));
+	}
+
+	[Theory]
+	[InlineData (true)]
+	[InlineData (false)]
+	public void CameraTakesTheChosenPreset (bool orthographic)
+	{
+		scene.Game.OrthographicCamera = orthographic;
+		scene.Settle ();
+		CameraSettings preset = orthographic ? scene.Game.OrthographicCameraSettings : scene.Game.PerspectiveCameraSettings;
+		Assert.Equal (orthographic, Camera.main.orthographic);
+		Assert.Equal (preset.Position, Camera.main.transform.position);
+		Assert.Equal (preset.Rotation, Camera.main.transform.rotation);
+	}
+
+	[Fact]
+	public void StartOnAwakeStartsANewGameAtLaunch ()
+	{
+		scene.Game.StartOnAwake = true;
+		scene.Settle ();
+		Assert.Equal (3, balls ());
+		Assert.False (menuShows);
+		Assert.True (scene.Gui.GameUi.activeSelf);
 	}
 
 	[Fact]
