@@ -9,7 +9,7 @@ namespace UnityEngine
 	public static class Engine
 	{
 		// Game time that a frame takes.
-		public const float FrameTime = 0.02f;
+		private const float FrameTime = 0.02f;
 
 		internal static readonly List<GameObject> objects = new List<GameObject> ();
 		internal static readonly List<GameObject> pendingDestroys = new List<GameObject> ();
@@ -30,7 +30,7 @@ namespace UnityEngine
 		public static void Frame ()
 		{
 			List<MonoBehaviour> behaviours = new List<MonoBehaviour> ();
-			foreach (GameObject o in objects.ToArray ()) {
+			foreach (GameObject o in objects) {
 				foreach (Component component in o.components) {
 					if (component is MonoBehaviour) {
 						behaviours.Add ((MonoBehaviour) component);
