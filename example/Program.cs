@@ -18,6 +18,11 @@ public class Scene
 
 	public GameScript Game;
 	public GuiScript Gui;
+
+	// The menu shows while its Animator's "MenuActive" is true.
+	public bool MenuShows {
+		get { return Gui.MenuGui.GetComponent<Animator> ().GetBool ("MenuActive"); }
+	}
 	// Each button: whether it is on the screen, and the GuiScript handler that its OnClick calls.
 	private readonly Dictionary<string, (Func<bool> shown, Action click)> buttons = new Dictionary<string, (Func<bool>, Action)> ();
 
@@ -59,7 +64,7 @@ public class Scene
 		ui.backgroundMusic.Play (); // play on awake
 		ui.GameScript = game;
 
-		Func<bool> menu = () => ui.MenuGui.GetComponent<Animator> ().GetBool ("MenuActive");
+		Func<bool> menu = () => scene.MenuShows;
 		scene.buttons.Add ("new", (menu, ui.OnStartNewGameButton));
 		scene.buttons.Add ("continue", (() => menu () && ui.ContinueButton.activeSelf, ui.OnContinueButton));
 		scene.buttons.Add ("quit", (menu, ui.OnQuitButton));
@@ -143,7 +148,7 @@ public class Scene
 	public string Screen ()
 	{
 		StringBuilder s = new StringBuilder ();
-		bool menu = Gui.MenuGui.GetComponent<Animator> ().GetBool ("MenuActive");
+		bool menu = MenuShows;
 		s.Append ("Camera: " + (Camera.main.orthographic ? "orthographic" : "perspective") + "\n");
 		s.Append ("Showing:" + (menu ? " menu" : "") + (Gui.GameUi.activeSelf && !menu ? " game view" : "") + (Gui.Asker.activeSelf ? " Quit? question" : ""));
 		s.Append ("\nButtons:");

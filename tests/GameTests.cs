@@ -21,10 +21,6 @@ public class GameTests : TempSave
 		return answer;
 	}
 
-	private bool menuShows {
-		get { return scene.Gui.MenuGui.GetComponent<Animator> ().GetBool ("MenuActive"); }
-	}
-
 	private static string text (GameObject o)
 	{
 		return o.GetComponentInChildren<Text> ().text;
@@ -60,7 +56,7 @@ public class GameTests : TempSave
 		Assert.Equal (3, GameObject.Find ("NextBallsNode").transform.childCount);
 		Assert.Equal ("000000", text (scene.Gui.ScoreTextObject));
 		Assert.True (File.Exists (FieldSerializer.fileName));
-		Assert.False (menuShows);
+		Assert.False (scene.MenuShows);
 	}
 
 	[Theory]
@@ -125,7 +121,7 @@ public class GameTests : TempSave
 		scene.Game.StartOnAwake = true;
 		scene.Settle ();
 		Assert.Equal (3, balls ());
-		Assert.False (menuShows);
+		Assert.False (scene.MenuShows);
 		Assert.True (scene.Gui.GameUi.activeSelf);
 	}
 
@@ -152,11 +148,11 @@ public class GameTests : TempSave
 		press ("new");
 		var (x, y, _, _) = freeMove ();
 		press ("menu");
-		Assert.True (menuShows);
+		Assert.True (scene.MenuShows);
 		press (x + " " + y);
 		Assert.False (scene.At<BallScene> (x, y).Selected);
 		press ("continue");
-		Assert.False (menuShows);
+		Assert.False (scene.MenuShows);
 		press (x + " " + y);
 		Assert.True (scene.At<BallScene> (x, y).Selected);
 	}
@@ -169,10 +165,10 @@ public class GameTests : TempSave
 		Assert.False (Engine.QuitRequested);
 		press ("quit");
 		Assert.True (scene.Gui.Asker.activeSelf);
-		Assert.False (menuShows);
+		Assert.False (scene.MenuShows);
 		press ("no");
 		Assert.False (scene.Gui.Asker.activeSelf);
-		Assert.True (menuShows);
+		Assert.True (scene.MenuShows);
 		Assert.False (Engine.QuitRequested);
 		press ("quit");
 		press ("yes");
@@ -200,7 +196,7 @@ public class GameTests : TempSave
 		press ("0 7");
 		press ("0 8");
 		Assert.Equal (81, balls ());
-		Assert.True (menuShows);
+		Assert.True (scene.MenuShows);
 		Assert.False (scene.Gui.ContinueButton.activeSelf);
 	}
 }
