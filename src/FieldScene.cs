@@ -126,7 +126,7 @@ public class FieldScene : MonoBehaviour {
 		GameObject ballObject = Instantiate (ballPref) as GameObject;
 		ballObject.name = string.Format( "Ball");
 		ballObject.transform.parent = cell2CellScene [cell].transform.parent;
-		ballObject.transform.localPosition = cell.Position;
+		ballObject.transform.localPosition = Vector3.zero;
 		ballObject.transform.localRotation = Quaternion.identity;
 		ballObject.transform.localScale = Vector3.one;
 		BallScene ballScene = ballObject.AddComponent<BallScene>();

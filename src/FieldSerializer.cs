@@ -26,7 +26,7 @@ public static class FieldSerializer
 	/// </summary>
 	public static Field SerFile2Field()
 	{
-		Stream stream = File.OpenRead(fileName);
+		using Stream stream = File.OpenRead(fileName);
 		BinaryFormatter formatter = new BinaryFormatter();
 		// Without the binder, the stream could name any loadable type and have it created while
 		// the save is read.

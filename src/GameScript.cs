@@ -52,6 +52,8 @@ public class GameScript : MonoBehaviour
 			// instance rather than the one checked.
 			if (! savedField.gameEnded ) {
 				StartNew (FieldSerializer.SerFile2Field ());
+			} else {						// Законченную игру не продолжить: обратно в меню
+				GuiScript.GetComponent<GuiScript> ().ShowEnd (savedField, new FieldEventArgs ());
 			}
 		}
 	}
@@ -63,6 +65,7 @@ public class GameScript : MonoBehaviour
 		// display resets.
 		if (fieldSceneObject != null) { 	// Если сцена есть
 			field.Score = 0; 				// Сброс счёта
+			GuiScript.GetComponent<GuiScript> ().OnActivatedMenu -= fieldScene.ActivatedMenu;	// Отписать старую сцену
 			fieldScene.Destroy(); 			// Уничтожить сцену
 			Destroy (fieldSceneObject);		// Уничтожить объект сцены
 		}

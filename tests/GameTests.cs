@@ -80,6 +80,13 @@ public class GameTests : TempSave
 		scene.Settle ();
 		Assert.Same (ball, scene.At<BallScene> (toX, toY).Ball);
 		Assert.Equal (6, balls ());
+		// Each ball, moved, laid out or dropped, stands on its own square.
+		for (int i = 0; i < 81; i++) {
+			BallScene b = scene.At<BallScene> (i % 9, i / 9);
+			if (b != null) {
+				Assert.Equal (new Vector3 (i % 9, i / 9, 0), b.transform.position);
+			}
+		}
 		Assert.NotSame (next, GameObject.Find ("NextBallsNode"));
 		Assert.NotEqual (save, File.ReadAllBytes (FieldSerializer.fileName));
 	}
@@ -196,6 +203,12 @@ public class GameTests : TempSave
 		press ("0 7");
 		press ("0 8");
 		Assert.Equal (81, balls ());
+		Assert.True (scene.MenuShows);
+		Assert.False (scene.Gui.ContinueButton.activeSelf);
+		// Relaunched on the ended autosave, Continue goes back to the menu.
+		scene = Scene.Load ();
+		scene.Settle ();
+		press ("continue");
 		Assert.True (scene.MenuShows);
 		Assert.False (scene.Gui.ContinueButton.activeSelf);
 	}

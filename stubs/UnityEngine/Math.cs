@@ -26,6 +26,7 @@ namespace UnityEngine
 
 	public record struct Vector3 (float x, float y, float z)
 	{
+		public static Vector3 zero { get { return new Vector3 (0, 0, 0); } }
 		public static Vector3 forward { get { return new Vector3 (0, 0, 1); } }
 		public static Vector3 one { get { return new Vector3 (1, 1, 1); } }
 
