@@ -102,7 +102,7 @@ namespace UnityEngine
 		public static string persistentDataPath {
 			get {
 				if (dataPath == null) {
-					dataPath = Path.Combine (System.Environment.GetFolderPath (System.Environment.SpecialFolder.LocalApplicationData, System.Environment.SpecialFolderOption.Create), "unity-game");
+					dataPath = Path.Combine (System.Environment.GetFolderPath (System.Environment.SpecialFolder.LocalApplicationData, System.Environment.SpecialFolderOption.DoNotVerify), "unity-game");
 				}
 				Directory.CreateDirectory (dataPath);
 				return dataPath;
