@@ -6,9 +6,9 @@ public class BallSerializing
 {
 	public BallSerializing (){}
 	
-	public BallSerializing (float[] clr)
+	public BallSerializing (float[] color)
 	{
-		Color = clr;
+		Color = color;
 	}
 	
 	public float[] Color;

@@ -6,10 +6,10 @@ public class CellSerializing
 {
 	public CellSerializing (){}
 	
-	public CellSerializing (float[] pos, BallSerializing b)
+	public CellSerializing (float[] position, BallSerializing ball)
 	{
-		Position = pos;
-		Ball = b;
+		Position = position;
+		Ball = ball;
 	}
 	
 	public float[] Position;

@@ -12,16 +12,16 @@ public class FieldSerializing
 	/// <summary>
 	/// The argument order must match the field order used by Field.ToSerializing.
 	/// </summary>
-	public FieldSerializing (int nBC, int rBC, System.Collections.Generic.List<float[]> clrs, System.Collections.Generic.List<CellSerializing> cls, BallSerializing[] nB, System.Collections.Generic.List<float[]> nC, int scr, bool gE)
+	public FieldSerializing (int nextBallCount, int removeBallsCount, System.Collections.Generic.List<float[]> colors, System.Collections.Generic.List<CellSerializing> cells, BallSerializing[] nextBalls, System.Collections.Generic.List<float[]> nextCells, int score, bool gameEnded)
 	{
-		NextBallCount = nBC;
-		RemoveBallsCount = rBC;
-		Colors = clrs;
-		Cells = cls;
-		NextBalls = nB;
-		NextCells = nC;
-		Score = scr;
-		GameEnded = gE;
+		NextBallCount = nextBallCount;
+		RemoveBallsCount = removeBallsCount;
+		Colors = colors;
+		Cells = cells;
+		NextBalls = nextBalls;
+		NextCells = nextCells;
+		Score = score;
+		GameEnded = gameEnded;
 	}
 	
 	public int NextBallCount;
