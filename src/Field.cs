@@ -52,39 +52,34 @@ public class Field
 		this.nextBallCount = fieldSerializing.NextBallCount;
 		this.removeBallsCount = fieldSerializing.RemoveBallsCount;
 		
-		Color[] cs = new Color[fieldSerializing.Colors.Count];
+		colors = new Color[fieldSerializing.Colors.Count];
 		for (int i = 0; i < fieldSerializing.Colors.Count; i++) {
 			float[] colorCell = fieldSerializing.Colors [i];
-			cs [i] = new Color (colorCell [0], colorCell [1], colorCell [2], colorCell [3]);
+			colors [i] = new Color (colorCell [0], colorCell [1], colorCell [2], colorCell [3]);
 		}
-		colors = cs;
 		
-		List<Cell> cls = new List<Cell> ();
 		foreach (CellSerializing cellSerializing in fieldSerializing.Cells) {
-			cls.Add(new Cell (cellSerializing));
+			cells.Add(new Cell (cellSerializing));
 		}
-		cells = cls;
 		
-		position2Cell = genP2C (cls);
-		ball2Cell = genB2C (cls);
+		position2Cell = genP2C (cells);
+		ball2Cell = genB2C (cells);
 		
 		// Both arrays are sized by NextBallCount while the saved lists may be shorter.
 		// ToSerializing skips null next cells, so trailing slots stay null, which addBalls reads
 		// as no free space.
-		Ball[] ns = new Ball[fieldSerializing.NextBallCount];
+		nextBalls = new Ball[fieldSerializing.NextBallCount];
 		for (int i = 0; i < fieldSerializing.NextBalls.Length; i++) {
-			ns [i] = new Ball (fieldSerializing.NextBalls [i]);
+			nextBalls [i] = new Ball (fieldSerializing.NextBalls [i]);
 		}
-		nextBalls = ns;
 		
-		Cell[] cl = new Cell[fieldSerializing.NextBallCount];
+		nextCells = new Cell[fieldSerializing.NextBallCount];
 		for (int i = 0; i < fieldSerializing.NextCells.Count; i++) {
 			float[] p = fieldSerializing.NextCells [i];
 			// The key is rebuilt from the saved floats. It must match a Position in position2Cell
 			// exactly, or the lookup throws.
-			cl [i] = position2Cell [new Vector2 (p [0], p [1])];
+			nextCells [i] = position2Cell [new Vector2 (p [0], p [1])];
 		}
-		nextCells = cl;
 		
 		score = fieldSerializing.Score;
 		gameEnded = fieldSerializing.GameEnded;
