@@ -35,7 +35,6 @@ using System.Collections.Generic;
 			// Wellenindex zu Beginn 0
 			int waveindex = 0;
 			
-			markedPoints.Clear();
 			// Startpunkt wird auf den Wellenindex 0 gesetzt
 			markedPoints.Add(sPoint, waveindex);
 			
@@ -60,24 +59,24 @@ using System.Collections.Generic;
 				// wave.
 				workPoints.Clear();
 				
-				// für alle zu bearbeitenden Punkte der vorherigen Welle, hier: zu bearbeitender Punkt ist harmless
-				foreach(T harmless in preWorkPoints)
+				// für alle zu bearbeitenden Punkte der vorherigen Welle
+				foreach(T point in preWorkPoints)
 				{
-					// harmless freie Nachbarn
-					T[] freeNeighborsArray = getFreeNeighborPoints(harmless);
+					// freie Nachbarn von point
+					T[] freeNeighborsArray = getFreeNeighborPoints(point);
 					
 					// Hashmenge erzeugen
 					freeNeighbors = new HashSet<T>(freeNeighborsArray);
 					
 					// für alle freien Nachbarn die noch nicht gewellt sind, wellen und neuen zu bearbeitenden vormerken
-					foreach(T nextHarmless in freeNeighbors)
+					foreach(T neighbor in freeNeighbors)
 					{
 						// Points that were already marked are skipped, which prevents loops and
 						// keeps the indices minimal.
-						if(!(markedPoints.ContainsKey(nextHarmless)))
+						if(!(markedPoints.ContainsKey(neighbor)))
 						{
-							markedPoints.Add(nextHarmless, waveindex + 1);
-							workPoints.Add(nextHarmless);
+							markedPoints.Add(neighbor, waveindex + 1);
+							workPoints.Add(neighbor);
 						}
 					}
 				}
@@ -95,7 +94,7 @@ using System.Collections.Generic;
 		public static T[] GetRoute(T sPoint, T tPoint, GetFreeNeighborPointsDelegate getFreeNeighborPoints)
 		{
 			// der Rückgabewert als List<T> um diese mit .Add erweitern zu können
-			List<T> markedPointsArray = new List<T>();
+			List<T> route = new List<T>();
 			
 			// dictionary mit den gewellten (markierten) Punkten
 			Dictionary<T, int> markedPoints = getMarkedPoints(sPoint, tPoint, getFreeNeighborPoints); 
@@ -106,40 +105,40 @@ using System.Collections.Generic;
 				// ein T Array mit den freien Nachbarn
 				T[] freeNeighbors;
 				
-				// wavelength hält den aktuellen Wellenindex und initialisiert sich mit dem Wert des Zielpunktes
-				int wavelength = markedPoints[tPoint];
+				// waveindex hält den aktuellen Wellenindex und initialisiert sich mit dem Wert des Zielpunktes
+				int waveindex = markedPoints[tPoint];
 				
-				// harmless steht für den, der gerade bearbeitet wird und initialisiert sich mit dem Wert des Zielpunktes
-				T harmless = tPoint;
+				// point steht für den, der gerade bearbeitet wird und initialisiert sich mit dem Wert des Zielpunktes
+				T point = tPoint;
 				
 				// die Schleife wird bis zum Wellenindex 1 abgearbeitet
 				do
 				{
 					// der Punkt wird in den Pfad aufgenommen
-					markedPointsArray.Add(harmless);
+					route.Add(point);
 					
 					// freie Nachbarn werden geholt
-					freeNeighbors = getFreeNeighborPoints(harmless);
+					freeNeighbors = getFreeNeighborPoints(point);
 					
 					// für alle freien Nachbarn wird geprüft ob sie sich in der Welle befinden und ob diese
 					// auch die nächstkleinere Wellennummer haben, falls ja, werden sie als "zu bearbeiten" markiert
-					foreach(T nextHarmless in freeNeighbors)
+					foreach(T neighbor in freeNeighbors)
 					{
 						// A target at distance 3 gives indices 3,2,1 here plus the start, i.e. a
 						// route of 4 points.
-						if(markedPoints.ContainsKey(nextHarmless) && markedPoints[nextHarmless] == wavelength - 1)
+						if(markedPoints.ContainsKey(neighbor) && markedPoints[neighbor] == waveindex - 1)
 						{
-							harmless = nextHarmless;
+							point = neighbor;
 						}
 					}
 					
 					// die nachfolgenden Punkte sind immer einen Wellenindex kleiner, ausser Start
-					wavelength--;
+					waveindex--;
 					
-				} while(wavelength > 0);
+				} while(waveindex > 0);
 				
 				// Damit der Startpunkt mit im Array ist, da durch die Schleife nur bis einschließlich dem Punkt Index 1 bearbeitet wird
-				markedPointsArray.Add(sPoint);
+				route.Add(sPoint);
 			}
 			else
 			{
@@ -148,9 +147,9 @@ using System.Collections.Generic;
 			}
 			
 			// die Liste umdrehen und das Array erzeugen und zurückliefern
-			markedPointsArray.Reverse();
+			route.Reverse();
 			// If sPoint equals tPoint, the loop still runs once, so the result holds that point
 			// twice.
-			return markedPointsArray.ToArray();
+			return route.ToArray();
 		}
 	}
