@@ -559,29 +559,29 @@ public class Field
 		Ball ball = position2Cell [position].Ball;
 		if (ball != null) {
 			balls.Add (ball);
-			Ball BinDP1 = null;
+			Ball ballInDirection1 = null;
 			if (position2Cell.ContainsKey (tPosition1)) {
-				BinDP1 = position2Cell [tPosition1].Ball;
+				ballInDirection1 = position2Cell [tPosition1].Ball;
 			}
-			Ball BinDP2 = null;
+			Ball ballInDirection2 = null;
 			if (position2Cell.ContainsKey (tPosition2)) {
-				BinDP2 = position2Cell [tPosition2].Ball;
+				ballInDirection2 = position2Cell [tPosition2].Ball;
 			}
-			while (BinDP1 != null && BinDP1.Color == ball.Color) {
-				balls.Add (BinDP1);
+			while (ballInDirection1 != null && ballInDirection1.Color == ball.Color) {
+				balls.Add (ballInDirection1);
 				tPosition1 += direction1;
 				if (! position2Cell.ContainsKey (tPosition1)) {
 					break;
 				}
-				BinDP1 = position2Cell [tPosition1].Ball;
+				ballInDirection1 = position2Cell [tPosition1].Ball;
 			}
-			while (BinDP2 != null && BinDP2.Color == ball.Color) {
-				balls.Add (BinDP2);
+			while (ballInDirection2 != null && ballInDirection2.Color == ball.Color) {
+				balls.Add (ballInDirection2);
 				tPosition2 += direction2;
 				if (! position2Cell.ContainsKey (tPosition2)) {
 					break;
 				}
-				BinDP2 = position2Cell [tPosition2].Ball;
+				ballInDirection2 = position2Cell [tPosition2].Ball;
 			}
 		}
 		return balls;
