@@ -104,10 +104,10 @@ public class FieldScene : MonoBehaviour {
 		CellNode.transform.parent = transform;
 		CellNode.transform.localPosition = cell.Position;
 		CellNode.transform.localRotation = Quaternion.identity;
-		CellNode.transform.localScale = new Vector3(1, 1, 1);
+		CellNode.transform.localScale = Vector3.one;
 
 		GameObject cellObject = Instantiate (cellPref) as GameObject; // Объект ячейки
-		cellObject.name = string.Format( "Cell");
+		cellObject.name = "Cell";
 		cellObject.transform.parent = CellNode.transform;
 		cellObject.transform.localPosition = Vector3.forward;
 		cellObject.transform.localRotation = Quaternion.identity;
@@ -124,7 +124,7 @@ public class FieldScene : MonoBehaviour {
 	{
 		if(ball==null){throw new System.Exception("Ball is null");}
 		GameObject ballObject = Instantiate (ballPref) as GameObject;
-		ballObject.name = string.Format( "Ball");
+		ballObject.name = "Ball";
 		ballObject.transform.parent = cell2CellScene [cell].transform.parent;
 		ballObject.transform.localPosition = Vector3.zero;
 		ballObject.transform.localRotation = Quaternion.identity;

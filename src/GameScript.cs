@@ -42,7 +42,7 @@ public class GameScript : MonoBehaviour
 	// Начать новую игру
 	public void StartNew ()
 	{
-		StartNew ((Field)null);
+		StartNew (null);
 	}
 	public void StartLoad ()
 	{
